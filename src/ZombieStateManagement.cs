@@ -96,7 +96,7 @@ public class ZombieStateManagement : MonoBehaviour
                 {
                     currentState = State.chasing;
                 }
-                else if (FlockManager.currentState == FlockManager.State.wandering)
+                else if (FlockManager.currentState == FlockManager.State.idle)
                 {
                     currentState = State.idle;
                 }
