@@ -34,6 +34,7 @@ public class SensorScript : MonoBehaviour
   {
     targetDirection = FlockManager.player.transform.position - transform.position;
     targetAngle = Vector3.Angle(targetDirection, transform.forward);
+    playerInRange = false;
 
     // Angle is the full angle from forward, so the cone spans 2×fov, while the gizmos draw only
     // ±fov/2.
@@ -48,15 +49,10 @@ public class SensorScript : MonoBehaviour
         playerInRange = false;
       }
     }
-    // This overwrites the sight result, so in effect only distance under minChaseRadius sets
-    // playerInRange.
+    // A player closer than minChaseRadius is sensed whether seen or not.
     if (Vector3.Distance(transform.position, FlockManager.player.transform.position) < minChaseRadius)
     {
       playerInRange = true;
-    }
-    else
-    {
-      playerInRange = false;
     }
   }
 

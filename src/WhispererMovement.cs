@@ -280,9 +280,7 @@ public class WhispererMovement : MonoBehaviour
 
         if(healthTarget != null)
         {
-            // Checks healthTarget but moves toward currentTarget, which later sensing in the same
-            // frame may have pointed at a gunshot or the player.
-            agent.SetDestination(currentTarget.transform.position);
+            agent.SetDestination(healthTarget.transform.position);
         }
     }
 

@@ -30,4 +30,36 @@ public class GameTests
     Assert.True(Cursor.visible);
     Assert.Equal(CursorLockMode.None, Cursor.lockState);
   }
+
+  [Fact]
+  public void PackChasesAPlayerInSightOrClose()
+  {
+    var pack = Find<Flock>("Zombie").myManager;
+    foreach (var zombie in pack.allBoids) zombie.transform.position = pack.transform.position + new Vector3(0, 0, -20);
+    var (ahead, at) = (pack.transform.forward, pack.transform.position);
+
+    Level.player.transform.position = at + ahead * 25;
+    Level.Command("wait 1");
+    Assert.Equal(FlockManager.State.chasingPlayer, pack.currentState);
+
+    Level.player.transform.position = at - ahead * 25;
+    Level.Command("wait 1");
+    Assert.Equal(FlockManager.State.idle, pack.currentState);
+
+    Level.player.transform.position = pack.transform.position - pack.transform.forward * 10;
+    Level.Command("wait 1");
+    Assert.Equal(FlockManager.State.chasingPlayer, pack.currentState);
+  }
+
+  [Fact]
+  public void WoundedWhispererGoesForTheMedsItSeesRatherThanAGunshot()
+  {
+    var whisperer = Find<WhispererMovement>("Whisperer");
+    whisperer.currentHealth = 1;
+    Find<PlayerAttackClass>("PlayerCamera").pickupGun();
+    Level.Command("click");
+    Level.Command("wait 600");
+    Assert.Equal(2, whisperer.currentHealth);
+    Assert.Single(GameObject.FindGameObjectsWithTag("Meds"));
+  }
 }
