@@ -111,7 +111,7 @@ public static class Level
     pair.pointLightObject.AddComponent<Light>().intensity = 2f;
     pair.areaLightObject = Child(pair.gameObject, "AreaLight");
     pair.areaLightObject.AddComponent<Light>().intensity = 2f;
-    Place("RouteFollower", new Vector3(-12, 1, -8)).AddComponent<FollowRouteClass>().route = Route("FollowerRoute",
+    Place("RouteFollower", new Vector3(-15, 1, -5)).AddComponent<FollowRouteClass>().route = Route("FollowerRoute",
       new Vector3(-30, 1, -10), new Vector3(-10, 1, -10), new Vector3(-10, 1, 10), new Vector3(-30, 1, 10));
   }
 
