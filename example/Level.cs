@@ -156,7 +156,7 @@ public static class Level
       GameObject.FindGameObjectsWithTag("Zombie").Length, GameObject.FindGameObjectWithTag("Whisperer") ? "yes" : "no", screen);
   }
 
-  public static void Frames(int count)
+  static void Frames(int count)
   {
     for (int i = 0; i < count && !Engine.quit; i++) Engine.Frame();
   }
