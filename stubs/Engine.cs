@@ -175,10 +175,9 @@ namespace UnityEngine
         }
       touching = now;
       foreach (var (a, b) in entered)
-      {
-        foreach (var s in a.gameObject.components.ToArray()) if (s is MonoBehaviour m && Alive(m)) Send(m, "OnTriggerEnter", b);
-        foreach (var s in b.gameObject.components.ToArray()) if (s is MonoBehaviour m && Alive(m)) Send(m, "OnTriggerEnter", a);
-      }
+        foreach (var (self, other) in new[] { (a, b), (b, a) })
+          foreach (var s in self.gameObject.components.ToArray())
+            if (s is MonoBehaviour m && Alive(m)) Send(m, "OnTriggerEnter", other);
     }
   }
 
