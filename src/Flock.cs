@@ -26,9 +26,8 @@ public class Flock : MonoBehaviour
     // The movement speed and the agent speed are drawn separately, so they usually differ.
     speed = Random.Range(myManager.minSpeed, myManager.maxSpeed);
     agent.speed = Random.Range(myManager.minSpeed, myManager.maxSpeed);
-    // The box is centred on the world origin, not on the manager, yet out-of-bounds boids turn
-    // toward the manager.
-    b = new Bounds(new Vector3(0, 0, 0), myManager.flockBoundary);
+    // The box is centred where the manager starts, and out-of-bounds boids turn toward the manager.
+    b = new Bounds(myManager.transform.position, myManager.flockBoundary);
 
   }
 
@@ -44,7 +43,7 @@ public class Flock : MonoBehaviour
       turning = true;
       boidDirection = myManager.transform.position - transform.position;
     }
-    else if (Physics.Raycast(transform.position, transform.forward * 10, out hit))
+    else if (Physics.Raycast(transform.position, transform.forward, out hit, 10))
     {
       turning = true;
       boidDirection = Vector3.Reflect(this.transform.forward, hit.normal);

@@ -36,9 +36,7 @@ public class SensorScript : MonoBehaviour
     targetAngle = Vector3.Angle(targetDirection, transform.forward);
     playerInRange = false;
 
-    // Angle is the full angle from forward, so the cone spans 2×fov, while the gizmos draw only
-    // ±fov/2.
-    if ((targetAngle < fov) && (Physics.Raycast(transform.position, targetDirection, out hit, viewDistance)))
+    if ((targetAngle < fov / 2) && (Physics.Raycast(transform.position, targetDirection, out hit, viewDistance)))
     {
       if (hit.collider.gameObject.CompareTag("Player"))
       {

@@ -159,10 +159,11 @@ public class WhispererMovement : MonoBehaviour
             // Aimed at the player's position, not the facing direction, so the ray can reach the
             // player anywhere inside the fov cone.
             rayDirection = playerTarget.transform.position - transform.position;
+            doesSeePlayer = false;
 
 
         //if player is within fov from direction facing
-        if(Vector3.Angle(rayDirection, transform.forward) <= fov)
+        if(Vector3.Angle(rayDirection, transform.forward) <= fov / 2)
         {   
             //raycast towards the player within line of sight
             RaycastHit hit;
@@ -177,8 +178,6 @@ public class WhispererMovement : MonoBehaviour
                 {   
                         //... assign a true bool state to doesSeePlayer with a reference to the player object
                     doesSeePlayer = true;
-                    // doesSeePlayer is only set true here; inside the cone it stays at its last
-                    // value when the ray is blocked.
                     currentTarget = playerTarget;
                   
                  
@@ -262,9 +261,9 @@ public class WhispererMovement : MonoBehaviour
     void GetPlayer()
     {
             agent.isStopped = false;
-        if(currentTarget!=null)
+        if(playerTarget!=null)
         {
-                agent.SetDestination(currentTarget.transform.position);
+                agent.SetDestination(playerTarget.transform.position);
                 // The 0.1 offset stops the agent slightly before the attack range; e.g. at 1.55
                 // units, 1.55 - 0.1 = 1.45 <= 1.5 halts it.
                 if (Vector3.Distance(transform.position, playerTarget.transform.position) - 0.1f <= attackRange)

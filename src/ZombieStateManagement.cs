@@ -77,6 +77,12 @@ public class ZombieStateManagement : MonoBehaviour
         }
         else
         {
+            // An attack ends once its target is out of reach; the zombie then follows the leader
+            // unless a rule below says otherwise.
+            if (currentState == State.attacking || currentState == State.attackingWhisperer)
+            {
+                currentState = State.idle;
+            }
             // With the companion present and out of range, the state is left as it was last frame.
             if(FlockManager.whisperer!=null)
             {

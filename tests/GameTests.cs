@@ -249,18 +249,21 @@ public class GameTests
   {
     var boids = pack.allBoids;
     foreach (var boid in boids) boid.GetComponent<NavMeshAgent>().isStopped = true;
-    boids[0].transform.position = new Vector3(100, 1, -30);
+    boids[0].transform.position = new Vector3(120, 1, -30);
     boids[0].transform.rotation = Quaternion.Euler(0, 90, 0);
     boids[1].transform.position = new Vector3(55, 1, 0);
     boids[1].transform.rotation = Quaternion.Euler(0, 90, 0);
-    boids[2].transform.position = new Vector3(-40, 1, -60);
-    boids[3].transform.position = new Vector3(-40, 1, -55);
+    boids[2].transform.position = new Vector3(100, 1, -60);
+    boids[3].transform.position = new Vector3(100, 1, -57);
     boids[2].transform.rotation = boids[3].transform.rotation = Quaternion.Euler(0, 90, 0);
+    var wall = new GameObject("Wall").AddComponent<BoxCollider>();
+    (wall.size, wall.transform.position) = (new Vector3(1, 4, 200), new Vector3(130, 1, -60));
     Level.Command("wait 120");
 
     Assert.True(Vector3.Angle(boids[0].transform.forward, pack.transform.position - boids[0].transform.position) < 30);
     Assert.True(boids[1].transform.forward.x < 0.9f);
     Assert.True(Vector3.Distance(boids[2].transform.position, boids[3].transform.position) < 5);
+    Assert.True(boids[2].transform.forward.x > 0.5f && boids[3].transform.forward.x > 0.5f);
   }
 
   [Fact]
@@ -270,6 +273,9 @@ public class GameTests
     Assert.Equal(4, health.health);
     Place("Zombie", 1.5f);
     Level.Command("wait 3");
+    Assert.Equal(3, health.health);
+    Level.player.transform.position = new Vector3(-100, 1, 100);
+    Level.Command("wait 310");
     Assert.Equal(3, health.health);
 
     var zombie = Place("Zombie", 30);
@@ -301,6 +307,9 @@ public class GameTests
     Level.player.transform.position = figure.position + new Vector3(1.4f, 0, 0);
     Level.Command("wait 30");
     Assert.True(health.health < 5);
+    Level.player.transform.position = figure.position + new Vector3(60, 0, 10);
+    Level.Command("wait 60");
+    Assert.InRange(figure.position.z, 29.9f, 30.1f);
 
     attack.pickupGun();
     health.health = 5;
@@ -309,10 +318,14 @@ public class GameTests
     Assert.InRange(figure.position.z, 29.9f, 30.1f);
 
     Level.player.transform.position = figure.position + new Vector3(0, 0, -50);
+    attack.ammoCount = 1;
     Level.Command("click");
     Level.player.transform.position = new Vector3(-100, 1, 100);
     Level.Command("wait 60");
     Assert.True(figure.forward.z < -0.9f);
+    Level.player.transform.position = figure.position + new Vector3(0, 0, 8);
+    Level.Command("wait 30");
+    Assert.True(figure.forward.z > 0.9f);
 
     whisperer.currentHealth = 0;
     Level.Command("wait 10");
