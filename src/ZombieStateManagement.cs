@@ -83,7 +83,7 @@ public class ZombieStateManagement : MonoBehaviour
             {
                 currentState = State.idle;
             }
-            // With the companion present and out of range, the state is left as it was last frame.
+            // With the companion present and out of range, an idle or chasing state is left as it was.
             if(FlockManager.whisperer!=null)
             {
                 if(Vector3.Distance(transform.position, FlockManager.whisperer.transform.position) < hitRange)
