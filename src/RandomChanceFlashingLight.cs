@@ -17,10 +17,8 @@ public class RandomChanceFlashingLight : MonoBehaviour
   private float timeElapsed = 0f;
   private void Awake()
   {
-    // The names are crossed: areaLight reads from pointLightObject. Both are toggled together, so
-    // behaviour is the same.
-    areaLight = pointLightObject.GetComponent<Light>();
-    pointLight = areaLightObject.GetComponent<Light>();
+    pointLight = pointLightObject.GetComponent<Light>();
+    areaLight = areaLightObject.GetComponent<Light>();
     randNumber = Random.Range(1, 21);
   }
   // Update is called once per frame
