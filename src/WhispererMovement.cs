@@ -184,11 +184,6 @@ public class WhispererMovement : MonoBehaviour
                 }
             }
         }
-        else
-        {
-                //... else, can't see
-                doesSeePlayer = false;
-        }
     }
 
     void HearPlayer()
